@@ -57,7 +57,6 @@ public class Control : Node
 {
     public enum LayoutPreset
     {
-        TopLeft = 0,
         FullRect = 15
     }
 
@@ -82,13 +81,11 @@ public class TextureRect : Control
 {
     public enum StretchModeEnum
     {
-        Scale = 0,
         KeepAspectCovered = 6
     }
 
     public enum ExpandModeEnum
     {
-        KeepSize = 0,
         FitWidthProportional = 3
     }
 
@@ -128,7 +125,6 @@ public static class ResourceLoader
 {
     public enum CacheMode
     {
-        Ignore = 0,
         Reuse = 1
     }
 
