@@ -140,9 +140,8 @@ public static class ResourceLoader
             return cached as T;
         if (!Exists(path))
             return null;
-        Resource resource = Path.GetExtension(path) == ".png"
-            ? new Texture2D { ResourcePath = path }
-            : new Resource { ResourcePath = path };
+        // Images are the only resources loaded here.
+        Resource resource = new Texture2D { ResourcePath = path };
         if (cacheMode == CacheMode.Reuse)
             Loaded[path] = resource;
         return resource as T;
