@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -107,6 +108,16 @@ public class JobTests : IClassFixture<ModStart>
         Assert.Equal(new Vector2(-15f, -9f), background.Position);
 
         Assert.Same(scene, Background("tezcatara"));
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("tr-TR");
+        try
+        {
+            Assert.Equal("nonupeipe_AncientIllustration", Background("NONUPEIPE").Instantiate().Name);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
         AssertGameBackground("some_event");
         AssertGameBackground("");
     }

@@ -44,7 +44,7 @@ internal static class CuteAncientIllustrationRuntime
         if (eventModel?.Id?.Entry == null)
             return false;
 
-        string id = eventModel.Id.Entry.ToLower();
+        string id = eventModel.Id.Entry.ToLowerInvariant();
 
         ModLogger.Log($"[PIPELINE] Scene request: {id}");
 
@@ -174,6 +174,8 @@ internal static class CuteAncientIllustrationRuntime
         var scene = new PackedScene();
 
         var error = scene.Pack(root);
+        // The packed scene keeps its own copy, so the built tree is freed rather than left orphaned.
+        root.Free();
 
         if (error != Error.Ok)
         {

@@ -42,7 +42,9 @@ public partial class Entry : Node
         }
         catch (Exception ex)
         {
-            // Any startup failure is only written to a file and never rethrown to the engine.
+            // Any startup failure is logged and written to a file, and never rethrown to the engine.
+            ModLogger.Log("===== INIT FAILED =====");
+            ModLogger.Log(ex.ToString());
             try
             {
                 System.IO.File.WriteAllText(

@@ -33,6 +33,16 @@ public class Node : GodotObject
     }
 
     /// <summary>
+    /// Frees this node and its children at once.
+    /// </summary>
+    public void Free()
+    {
+        foreach (var child in _children)
+            child.Free();
+        _children.Clear();
+    }
+
+    /// <summary>
     /// Copies this node with those descendants that <paramref name="owner"/> owns, the way a scene
     /// is packed and instantiated; the copies are owned by the copy of the root.
     /// </summary>
